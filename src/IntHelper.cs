@@ -1,0 +1,65 @@
+using UnityEngine;
+
+/// <summary>
+/// Reads an int either from a fixed value or from a variable on an entity.
+/// </summary>
+[System.Serializable]
+public class IntHelper : HelperBase {
+
+	[SerializeField, HideInInspector]
+	private ValueOrigin origin = ValueOrigin.Selected;
+
+	[SerializeField, HideInInspector]
+	private int value = 0;
+
+	public IntHelper(){
+
+	}
+	
+	protected override void SetupSpecific(){
+		foldoutLabel = "Int value";
+	}
+
+	protected override void SetupVariableHelperSpecific(){
+		variableHelper.SetType(CommonType.Int);
+	}
+
+	/// <summary>
+	/// The variable path returns whatever VariableHelper gives, so the result is a boxed int or
+	/// null.
+	/// </summary>
+	public override object GetValue(){
+		switch(origin){
+		case ValueOrigin.Selected:
+			return value;
+
+		case ValueOrigin.Variable:
+			SetupVariableHelper();
+			if(variableHelper.Ready()){
+				return variableHelper.GetValue();
+			}
+			break;
+
+		default:
+			Debug.Log("Not yet implemented");
+			break;
+		}
+		
+		return null;
+	}
+	
+	public override string GetValueAsString (){
+		string output = string.Empty;
+		
+		return output;
+	}
+
+	protected override void InspectorSpecific(){
+
+	}
+
+	protected override void InspectorOrigin(){
+
+	}
+
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class ScoreGame_ChallengeScore : ScoreGame_Challenge
+{
+	public float requiredScore;
+	
+	void Start ()
+	{
+		this.description = "Reach a score of " + this.requiredScore;
+	}
+	
+	protected override bool IsSatisfied()
+	{
+		EntityController ec = EntityController.FindWithTag ("GameController");
+		// The "score" var must hold a boxed float, or this cast throws.
+		float score = (float)ec.GetVar("score");
+		// The comparison is strict, so a score equal to requiredScore does not satisfy it.
+		if (score > this.requiredScore)
+			return true;
+		return false;
+	}
+	
+	protected override void Complete ()
+	{
+		print("Score challenge complete");
+	}
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class ScoreGame_TextFromVar : MonoBehaviour {
+
+	public EntityController variableHolder;
+	public string variableKey;
+	public string preString;
+	public string postString;
+	
+	TextMesh textMesh;
+	public bool roundFloatToInt = true;
+
+	void Start () {
+		textMesh = GetComponent<TextMesh>();
+	}
+	
+	void Update () {
+		object variable = variableHolder.GetVar(variableKey);
+		
+		// Floats are rounded to the nearest int, so 12.6 shows as 13. A null value adds nothing to
+		// the text.
+		if (variable is float) {
+			variable = Mathf.RoundToInt((float)variable);
+		}
+		
+    	textMesh.text = preString;
+    	textMesh.text += variable;
+    	textMesh.text += postString;
+	}
+}
