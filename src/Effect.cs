@@ -396,7 +396,7 @@ public static class Effect
         }
     }
 
-    public static EntityController InstantiateEntity(EntityController prefab, Vector3 position, bool randomOrientation)
+    public static EntityController InstantiateEntity(EntityController prefab, Vector3 position, bool randomOrientation = true)
     {
         return InstantiateObject(prefab.gameObject, position, randomOrientation).GetComponent<EntityController>();
     }

@@ -286,7 +286,7 @@ public class ScoreGame_BeamEnemy : StateMachine
 		{
 		// These add extra force to the sound based on collision forces
 			effectParams.Add("collision",				collision);
-			effectParams.Add("rigidbody",				entity.rigidbody);
+			effectParams.Add("thisRigidbody",			entity.rigidbody);
 			effectParams.Add("collisionStandardForce",	20.0f);
 			effectParams.Add("collisionVolume",			true);
 		}

@@ -21,8 +21,7 @@ public class ScoreGame_ChallengeController : StateMachine
 
 	public void ActionStateActive()
 	{
-		// Requires SetupChallengeList to have stored the var, and that only happens through
-		// UpdateActiveChallenges. Until then this cast yields null and Length throws.
+		UpdateActiveChallenges();
 		ScoreGame_Challenge[] challengeList 	= (ScoreGame_Challenge[])entity.GetVar("activeChallenges");
 		for (int i = 0; i < challengeList.Length; i++)
 		{
@@ -65,7 +64,7 @@ public class ScoreGame_ChallengeController : StateMachine
 
 	public void UpdateActiveChallenges()
 	{
-		if (entity == null)
+		if (!entity.ContainsVar("activeChallenges"))
 		{
 			SetupChallengeList();
 		}

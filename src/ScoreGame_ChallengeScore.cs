@@ -12,8 +12,7 @@ public class ScoreGame_ChallengeScore : ScoreGame_Challenge
 	protected override bool IsSatisfied()
 	{
 		EntityController ec = EntityController.FindWithTag ("GameController");
-		// The "score" var must hold a boxed float, or this cast throws.
-		float score = (float)ec.GetVar("score");
+		float score = System.Convert.ToSingle(ec.GetVar("score"));
 		// The comparison is strict, so a score equal to requiredScore does not satisfy it.
 		if (score > this.requiredScore)
 			return true;

@@ -211,7 +211,7 @@ public class State {
 	/// Level 0 targets a sibling in the same graph; a positive level first climbs that many graphs
 	/// up; a negative level descends into the target's parent graph.
 	/// </summary>
-	public void AddTransition(Trigger inIsTriggered, Action inAction, State inTargetState, int inLevel) {
+	public void AddTransition(Trigger inIsTriggered, Action inAction, State inTargetState, int inLevel = 0) {
 		transitions.Add(NewTransition(inIsTriggered, inAction, inTargetState, inLevel));
 	}
 

@@ -233,7 +233,7 @@ public class StateGraph : State {
 		return actions;
 	}
 
-	public State AddState(string inName, Action inEntryAction, Action inExitAction, Action inAction) {
+	public State AddState(string inName, Action inEntryAction = null, Action inExitAction = null, Action inAction = null) {
 		State newState = new State();
 		newState.Setup(inName, this, inEntryAction, inExitAction, inAction);
 		// Copies the setting for plain states only; AddStateGraph leaves the new graph at its
@@ -243,7 +243,7 @@ public class StateGraph : State {
 		return newState;
 	}
 
-	public StateGraph AddStateGraph(string inName, Action inEntryAction, Action inExitAction, Action inAction) {
+	public StateGraph AddStateGraph(string inName, Action inEntryAction = null, Action inExitAction = null, Action inAction = null) {
 		StateGraph newStateGraph = new StateGraph();
 		newStateGraph.Setup(inName, this, inEntryAction, inExitAction, inAction);
 		states.Add(newStateGraph);

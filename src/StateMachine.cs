@@ -362,7 +362,7 @@ public class StateMachine : EntityComponent {
 	/// Replaces any existing root; the root has no parent, so a transition with a positive level
 	/// that reaches it would dereference null.
 	/// </summary>
-	protected StateGraph AddRootState(string inName, Action inEntryAction, Action inExitAction, Action inActiveAction) {
+	protected StateGraph AddRootState(string inName, Action inEntryAction = null, Action inExitAction = null, Action inActiveAction = null) {
 		rootState = new StateGraph();
 		rootState.Setup(inName, null, inEntryAction, inExitAction, inActiveAction);
 		rootState.exitSubstates = exitSubstates;
