@@ -188,6 +188,9 @@ namespace UnityEngine
 
         internal static void Clear(int seed)
         {
+            // Unloading the scene disables and destroys what is in play, as Unity does.
+            foreach (GameObject g in objects.ToArray())
+                if (!g.destroyed && g.transform.parent == null) Object.DestroyImmediate(g);
             foreach (GameObject g in objects)
             {
                 g.destroyed = true;
