@@ -162,6 +162,7 @@ public class ScoreGameScene
 		enemy.moveInGame = inGame.AddComponent<MoveBehaviour>();
 		TargeterPursue pursue = inGame.AddComponent<TargeterPursue>();
 		pursue.targeterName = "pursuePlayer";
+		pursue.WeightBase = 2f;
 		pursue.targetHelper.origin = TargetOrigin.Tag;
 		pursue.targetHelper.targetTag = "Player";
 		Seek(inGame, "fleeAlly", OutputType.Reversed);

@@ -79,6 +79,8 @@ public class ScoreGame_GameController : StateMachine
                 else
                     MuteOff();
             }
+            else
+                MuteOff();
 
             Debug.Log ("restore playerprefs");
             if (PlayerPrefs.HasKey("volume"))
@@ -87,8 +89,6 @@ public class ScoreGame_GameController : StateMachine
                 Messenger<float>.Broadcast("SetVolumeSlider", PlayerPrefs.GetFloat("volume"));
                 Debug.Log ("volume playerprefs");
             }
-            else
-                MuteOff();
 
             if (PlayerPrefs.HasKey("highScore"))
                 entity.v["highScore"] = PlayerPrefs.GetInt("highScore");
@@ -626,9 +626,8 @@ public class ScoreGame_GameController : StateMachine
     public void SetVolume(float newVolume)
     {
         volumeBase = newVolume;
-        // Setting volume while muted still writes AudioListener.volume, making sound audible
-        // although muted stays true.
-        AudioListener.volume = volumeBase;
+        if (!muted)
+            AudioListener.volume = volumeBase;
 
         PlayerPrefs.SetFloat("volume", volumeBase);
     }
