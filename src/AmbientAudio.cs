@@ -80,7 +80,7 @@ public class AmbientAudio : EntityComponent {
 		// The offset scales with base pitch, e.g. base 1 and max 0.2 gives a value from -0.2 to
 		// 0.2.
 		pitchRandomiseAmount = Random.Range(-pitchRandomiseAmountMax * pitchBase, pitchRandomiseAmountMax * pitchBase);
-		Pitch = PitchBase + pitchRandomiseAmount;
+		Pitch = PitchBase;
 	}
 	protected void ModifyPitchBySpeed(){
 		float speed = entity.rigidbody.velocity.magnitude;

@@ -22,7 +22,7 @@ public class ScoreGame_Beam : StateMachine
 				State sBeamOn = sgInGame.AddState("beamOn", new Action(this.ActionBeamOnEntry), new Action(this.ActionBeamOnExit), new Action(this.ActionBeamOnActive));
 				State sBeamOff = sgInGame.AddState("beamOff");
 				
-				sgInGame.initialState = sBeamOff;
+				sgInGame.initialState = sBeamOn;
 
 					// This is the only transition here, so nothing added here leaves beamOff.
 					sBeamOn.AddTransition(new Trigger(this.TriggerBeamBroken), new Action(this.ActionBeamBroken), sBeamOff);
@@ -98,7 +98,7 @@ public class ScoreGame_Beam : StateMachine
 	protected void AddScore()
 	{
 		EntityController gameController = EntityController.FindWithTag("GameController");
-		float score = (float)gameController.GetVar("score");
+		int score = (int)gameController.GetVar("score");
 		float scoreMultiplier = (float)gameController.GetVar("scoreMultiplier");
 		scoreMultiplier++;
 		gameController.SetVar("score", score);
