@@ -50,6 +50,12 @@ public class EntityComponent : EntityComponentBase{
 	}
 	
 	// processes
+	public override void ProcessBase(){
+		base.ProcessBase();
+		foreach(EntityComponentmod mod in modList){
+			mod.ProcessBase();
+		}
+	}
 	public override void FixedProcessBase(){		
 		// A disabled component that is still linked is unhooked here on its next physics step.
 		if(enabled){

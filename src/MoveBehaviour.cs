@@ -196,6 +196,9 @@ public class MoveBehaviour : EntityComponentBase{
 		// The targeter is added before it is set up, so it already counts as held during its own
 		// setup.
 		newTargeter.SetupFromMoveBehaviour(this);
+		if(entity != null && entity.MoveBehaviourIsCurrent(this)){
+			newTargeter.OnEntry();
+		}
 	}
 	public void RemoveTargeter(Targeter oldTargeter){
 		if(targeters == null) targeters = new List<Targeter>();

@@ -260,13 +260,10 @@ public class PropulsionOmniForce : Propulsion
 	{
 		if(velocity.magnitude > maxSpeed)
 		{
-			// Trimming happens only when both nested conditions hold. The inner test asks for
-			// Smooth while the outer one may require Arrive, so trimming depends on which branch
-			// let it through.
 			if(useMaxSpeed || (entity.MoveBehaviour.HasPositionInput() && steering == MovementSteering.Arrive))
 			{
-				if(entity.MoveBehaviour.HasPositionInput() && !entity.MoveBehaviour.HasDirectionInput() &&
-				   steering == MovementSteering.Smooth)
+				if(!(entity.MoveBehaviour.HasPositionInput() && !entity.MoveBehaviour.HasDirectionInput() &&
+				   steering == MovementSteering.Smooth))
 				{
 					velocity.Normalize();
 					velocity *= maxSpeed;

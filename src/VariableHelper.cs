@@ -188,7 +188,7 @@ public class VariableHelper : HelperBase {
 		
 		case TargetOrigin.Variable:
 			SetupVariableHelper();
-			holder = (EntityController)variableHelper.GetValue();
+			holder = variableHelper.Ready() ? (EntityController)variableHelper.GetValue() : null;
 			if(holder == null){
 				return false;
 			}
