@@ -52,7 +52,8 @@ public class Goal {
 	}
 
 	/// <summary>
-	/// Sums velocity, acceleration and orientation, each weighted, only from goals that use them.
+	/// Sums velocity, acceleration, orientation and angular velocity, each weighted, only from goals
+	/// that use them.
 	/// Other fields, position among them, stay cleared. The sums are not divided by the total
 	/// weight.
 	/// </summary>
@@ -71,6 +72,10 @@ public class Goal {
 			if(goal.useOrientationVector){
 				newGoal.useOrientationVector = true;
 				newGoal.orientationVector+=(goal.orientationVector.normalized*goal.weight);
+			}
+			if(goal.useAngularVelocity){
+				newGoal.useAngularVelocity = true;
+				newGoal.angularVelocity+=(goal.angularVelocity*goal.weight);
 			}
 		}
 		return newGoal;

@@ -227,7 +227,7 @@ public class SteeringTests : EngineTest
 	}
 
 	[Fact]
-	public void RelativeInputThrottlesAlongTheHeadingUpToMaxSpeedButNotInReverse()
+	public void RelativeInputTurnsAndThrottlesAlongTheHeadingUpToMaxSpeedButNotInReverse()
 	{
 		GameObject move = Ship();
 		TargeterInputRelative input = move.AddComponent<TargeterInputRelative>();
@@ -244,5 +244,10 @@ public class SteeringTests : EngineTest
 		input.allowReverse = true;
 		Host.Frames(40);
 		Near(new Vector3(-10f, 0f, 0f), ship.velocity);
+
+		Input.SetAxis("Vertical", 0f);
+		Input.SetAxis("Horizontal", 1f);
+		Host.Frames(10);
+		Assert.True(Vector3.Angle(Vector3.right, ship.transform.up) > 10f);
 	}
 }
