@@ -156,7 +156,7 @@ public class ScoreGameScene
 
 		GameObject preGame = Empty("movePreGame", body, Vector3.zero);
 		enemy.movePreGame = preGame.AddComponent<MoveBehaviour>();
-		Propulsion(preGame, 6f);
+		Propulsion(preGame, 4f);
 
 		GameObject inGame = Empty("moveInGame", body, Vector3.zero);
 		enemy.moveInGame = inGame.AddComponent<MoveBehaviour>();
@@ -166,7 +166,7 @@ public class ScoreGameScene
 		pursue.targetHelper.origin = TargetOrigin.Tag;
 		pursue.targetHelper.targetTag = "Player";
 		Seek(inGame, "fleeAlly", OutputType.Reversed);
-		Propulsion(inGame, 6f);
+		Propulsion(inGame, 4f);
 
 		GameObject postGame = Empty("movePostGame", body, Vector3.zero);
 		enemy.movePostGame = postGame.AddComponent<MoveBehaviour>();
@@ -224,7 +224,7 @@ public class ScoreGameScene
 		PropulsionOmniForce propulsion = move.AddComponent<PropulsionOmniForce>();
 		propulsion.useMaxSpeed = true;
 		propulsion.maxSpeed = maxSpeed;
-		propulsion.maxForce = 30f;
+		propulsion.maxForce = maxSpeed * 5f;
 	}
 
 	static void Seek(GameObject move, string name, OutputType direction)

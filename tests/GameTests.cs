@@ -141,7 +141,7 @@ public class GameTests : EngineTest
 
 		float distance = (enemy.transform.position - Ship.transform.position).magnitude;
 		Host.Frames(30);
-		Assert.True((enemy.transform.position - Ship.transform.position).magnitude < distance - 2f);
+		Assert.True((enemy.transform.position - Ship.transform.position).magnitude < distance - 1f);
 		Assert.IsType<TargeterPursue>(enemy.MoveBehaviour.GetComponent<Targeter>());
 	}
 
