@@ -10,15 +10,8 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType
-    {
-        linear, elastic,
-        easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic,
-        easeInQuart, easeOutQuart, easeInOutQuart, easeInQuint, easeOutQuint, easeInOutQuint,
-        easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo,
-        easeInCirc, easeOutCirc, easeInOutCirc, easeInBack, easeOutBack, easeInOutBack,
-        easeInElastic, easeOutElastic, easeInOutElastic
-    }
+    /// <summary>The ease types the game names, and iTween's default, easeOutExpo.</summary>
+    public enum EaseType { linear, elastic, easeOutSine, easeOutExpo }
 
     public enum NamedValueColor { _Color, _TintColor }
 
@@ -68,34 +61,15 @@ public class iTween : MonoBehaviour
     /// <summary>The easing curve for an EaseType or its name (any case); maps 0..1 to 0..1.</summary>
     public static Func<float, float> Ease(object easeType)
     {
-        string n = (easeType == null ? "easeOutExpo" : easeType.ToString()).ToLowerInvariant();
-        if (n == "linear") return t => t;
-        if (n == "elastic") n = "easeoutelastic";
-        Func<float, float> f;
-        if (n.StartsWith("easeinout") && (f = EaseIn(n.Substring(9))) != null)
-            return t => t < 0.5f ? f(2f * t) / 2f : 1f - f(2f - 2f * t) / 2f;
-        if (n.StartsWith("easeout") && (f = EaseIn(n.Substring(7))) != null) return t => 1f - f(1f - t);
-        if (n.StartsWith("easein") && (f = EaseIn(n.Substring(6))) != null) return f;
-        throw new ArgumentException("iTween: unknown ease type " + easeType);
-    }
-
-    // The "in" form of each family; the "out" and "in-out" forms are derived from it.
-    static Func<float, float> EaseIn(string family)
-    {
-        switch (family)
+        switch ((easeType == null ? "easeOutExpo" : easeType.ToString()).ToLowerInvariant())
         {
-            case "quad": return t => t * t;
-            case "cubic": return t => t * t * t;
-            case "quart": return t => t * t * t * t;
-            case "quint": return t => t * t * t * t * t;
-            case "sine": return t => 1f - (float)Math.Cos(t * Math.PI / 2);
-            case "expo": return t => t <= 0f ? 0f : (float)Math.Pow(2, 10 * (t - 1));
-            case "circ": return t => 1f - (float)Math.Sqrt(Math.Max(0f, 1f - t * t));
-            case "back": return t => t * t * (2.70158f * t - 1.70158f);
-            case "elastic": // period 0.3: a decaying sine wave that ends at 1
-                return t => t <= 0f || t >= 1f ? t : -(float)(Math.Pow(2, 10 * (t - 1)) * Math.Sin((t - 1.075) * 2 * Math.PI / 0.3));
+            case "linear": return t => t;
+            case "easeoutsine": return t => (float)Math.Sin(t * Math.PI / 2);
+            case "easeoutexpo": return t => t >= 1f ? 1f : 1f - (float)Math.Pow(2, -10 * t);
+            case "elastic": // period 0.3: overshoots, then settles at 1 in a decaying wave
+                return t => t <= 0f || t >= 1f ? t : (float)(Math.Pow(2, -10 * t) * Math.Sin((t - 0.075) * 2 * Math.PI / 0.3)) + 1f;
         }
-        return null;
+        throw new ArgumentException("iTween: unknown ease type " + easeType);
     }
 
     // ---- the running tween ----

@@ -19,9 +19,8 @@ public class iTweenEvent : MonoBehaviour
     public float delay;
 
     /// <summary>
-    /// Preset arguments, keys[i] = values[i]. A value reading as a number becomes a float,
-    /// "true"/"false" a bool, "x,y,z" a Vector3, anything else stays a string (ease types and
-    /// colour names may be given by name).
+    /// Preset arguments, keys[i] = values[i]. A value reading as a number becomes a float; anything
+    /// else stays a string (ease types and colour names may be given by name).
     /// </summary>
     public string[] keys = new string[0];
     public string[] values = new string[0];
@@ -81,15 +80,6 @@ public class iTweenEvent : MonoBehaviour
     static object Parse(string s)
     {
         float f;
-        bool b;
-        CultureInfo inv = CultureInfo.InvariantCulture;
-        if (float.TryParse(s, NumberStyles.Float, inv, out f)) return f;
-        if (bool.TryParse(s, out b)) return b;
-        string[] p = s.Trim('(', ')', ' ').Split(',');
-        float x, y, z;
-        if (p.Length == 3 && float.TryParse(p[0], NumberStyles.Float, inv, out x)
-            && float.TryParse(p[1], NumberStyles.Float, inv, out y) && float.TryParse(p[2], NumberStyles.Float, inv, out z))
-            return new Vector3(x, y, z);
-        return s;
+        return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? (object)f : s;
     }
 }

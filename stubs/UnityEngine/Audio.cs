@@ -44,7 +44,6 @@ namespace UnityEngine
         public void Stop() { playing = false; position = 0f; }
         public void Pause() { playing = false; }
         /// <summary>Plays nothing and changes nothing here.</summary>
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
 
         internal override void EngineEnable() { if (playOnAwake && clip != null) Play(); }
         internal override void EngineDisable() { Stop(); }

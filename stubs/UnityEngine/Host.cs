@@ -66,8 +66,6 @@ namespace UnityEngine
             Time.unscaledDeltaTime = 1f / 60f;
             Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += Time.unscaledDeltaTime;
-            Time.realtimeSinceStartup += Time.unscaledDeltaTime;
             foreach (AudioSource a in Snapshot<AudioSource>()) a.Advance(Time.unscaledDeltaTime);
             RunStarts();
             float dt = Time.deltaTime, fdt = Time.fixedDeltaTime;
@@ -88,7 +86,6 @@ namespace UnityEngine
             Each("LateUpdate");
             Each("OnGUI");
             RunDestroys();
-            Time.frameCount++;
         }
 
         static void RunStarts()

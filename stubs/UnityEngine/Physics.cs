@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
     [Flags]
     public enum RigidbodyConstraints
@@ -22,42 +21,22 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public float mass = 1f, drag = 0f, angularDrag = 0.05f;
-        public bool useGravity = true, isKinematic, detectCollisions = true;
+        public bool isKinematic;
         public RigidbodyConstraints constraints;
-        Vector3 v, w, force, acceleration, torque;
+        Vector3 v, w, force;
 
         public Vector3 velocity { get { return v; } set { v = value; } }
         public Vector3 angularVelocity { get { return w; } set { w = value; } }
 
-        public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-        public void AddForce(Vector3 f, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: force += f; break;
-                case ForceMode.Acceleration: acceleration += f; break;
-                case ForceMode.Impulse: v += f / mass; break;
-                default: v += f; break;
-            }
-        }
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
-        public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f), ForceMode.Force); }
-        public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
-        public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
-        public void AddTorque(Vector3 t, ForceMode mode)
-        {
-            if (mode == ForceMode.Force || mode == ForceMode.Acceleration) torque += mode == ForceMode.Force ? t / mass : t;
-            else w += mode == ForceMode.Impulse ? t / mass : t;
-        }
+        public void AddForce(Vector3 f) { force += f; }
 
         internal bool Dynamic { get { return !isKinematic && !destroyed && go.activeInHierarchy; } }
         internal bool Frozen(int axis) { return ((int)constraints & (2 << axis)) != 0; }
 
         internal void Step(float dt)
         {
-            v += (force / mass + acceleration) * dt;
-            w += torque * dt;
-            force = acceleration = torque = Vector3.zero;
+            v += force / mass * dt;
+            force = Vector3.zero;
             v *= Mathf.Clamp01(1f - drag * dt);
             w *= Mathf.Clamp01(1f - angularDrag * dt);
             foreach (ConfigurableJoint j in GetComponents<ConfigurableJoint>()) j.Drive(this);
@@ -73,8 +52,6 @@ namespace UnityEngine
     }
 
     public enum JointDriveMode { None = 0, Position = 1, Velocity = 2, PositionAndVelocity = 3 }
-    public enum RotationDriveMode { XYAndZ = 0, Slerp = 1 }
-
     [Serializable]
     public struct JointDrive
     {
@@ -82,34 +59,22 @@ namespace UnityEngine
         public float positionSpring, positionDamper, maximumForce;
     }
 
+    /// <summary>Only the YZ angular drive in Velocity mode acts: it sets the body's angular velocity about y and z to targetAngularVelocity's.</summary>
     [RequireComponent(typeof(Rigidbody))]
-    public class Joint : Component
-    {
-        public Rigidbody connectedBody;
-        public Vector3 axis = Vector3.right, anchor;
-    }
-
-    /// <summary>Only the angular drives in Velocity mode act: they set the body's angular velocity to targetAngularVelocity.</summary>
-    public class ConfigurableJoint : Joint
+    public class ConfigurableJoint : Component
     {
         public bool configuredInWorldSpace;
-        public Vector3 secondaryAxis = Vector3.up, targetAngularVelocity, targetVelocity;
-        public RotationDriveMode rotationDriveMode;
-        public JointDrive angularXDrive = new JointDrive { maximumForce = float.MaxValue };
+        public Vector3 targetAngularVelocity;
         public JointDrive angularYZDrive = new JointDrive { maximumForce = float.MaxValue };
-        public JointDrive slerpDrive = new JointDrive { maximumForce = float.MaxValue };
-
-        static bool Velocity(JointDrive d) { return (d.mode & JointDriveMode.Velocity) != 0 && d.maximumForce > 0f; }
 
         internal void Drive(Rigidbody body)
         {
             Quaternion frame = configuredInWorldSpace ? Quaternion.identity : transform.rotation;
-            Vector3 local = Quaternion.Inverse(frame) * body.angularVelocity, target = targetAngularVelocity;
-            if (rotationDriveMode == RotationDriveMode.Slerp) { if (Velocity(slerpDrive)) local = target; }
-            else
+            Vector3 local = Quaternion.Inverse(frame) * body.angularVelocity;
+            if ((angularYZDrive.mode & JointDriveMode.Velocity) != 0 && angularYZDrive.maximumForce > 0f)
             {
-                if (Velocity(angularXDrive)) local.x = target.x;
-                if (Velocity(angularYZDrive)) { local.y = target.y; local.z = target.z; }
+                local.y = targetAngularVelocity.y;
+                local.z = targetAngularVelocity.z;
             }
             body.angularVelocity = frame * local;
         }
@@ -191,8 +156,6 @@ namespace UnityEngine
         public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~4, AllLayers = ~0;
         const float ContactOffset = 0.01f;
 
-        static readonly bool[,] ignoredLayers = new bool[32, 32];
-        static readonly HashSet<long> ignoredPairs = new HashSet<long>();
         static Dictionary<long, Collider[]> contacts = new Dictionary<long, Collider[]>();
 
         static long Key(Collider a, Collider b)
@@ -201,22 +164,8 @@ namespace UnityEngine
             return x < y ? (x << 32) | (uint)y : (y << 32) | (uint)x;
         }
 
-        public static void IgnoreCollision(Collider a, Collider b) { IgnoreCollision(a, b, true); }
-        public static void IgnoreCollision(Collider a, Collider b, bool ignore)
-        {
-            if (ignore) ignoredPairs.Add(Key(a, b)); else ignoredPairs.Remove(Key(a, b));
-        }
-        public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
-        {
-            ignoredLayers[layer1, layer2] = ignoredLayers[layer2, layer1] = ignore;
-        }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignoredLayers[layer1, layer2]; }
-
         internal static void Reset()
         {
-            Array.Clear(ignoredLayers, 0, ignoredLayers.Length);
-            ignoredPairs.Clear();
             contacts.Clear();
         }
 
@@ -236,9 +185,7 @@ namespace UnityEngine
                     Collider a = cols[i], b = cols[j];
                     Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
                     if ((ra == null && rb == null) || (ra != null && ra == rb)) continue;
-                    if ((ra != null && !ra.detectCollisions) || (rb != null && !rb.detectCollisions)) continue;
                     long key = Key(a, b);
-                    if (ignoredLayers[a.go.layer, b.go.layer] || ignoredPairs.Contains(key)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
                     Bounds ba = a.bounds, bb = b.bounds;

@@ -176,7 +176,6 @@ namespace UnityEngine
         public bool autodestruct;
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     /// <summary>Keeps its text; its MeshRenderer holds the material.</summary>
     [RequireComponent(typeof(MeshRenderer))]
@@ -184,18 +183,13 @@ namespace UnityEngine
     {
         public string text = "";
         public int fontSize;
-        public float characterSize = 1f, offsetZ, lineSpacing = 1f;
         public Color color = Color.white;
-        public TextAnchor anchor = TextAnchor.UpperLeft;
     }
-
-    public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
 
     public class Light : Behaviour
     {
-        public LightType type = LightType.Point;
         public Color color = Color.white;
-        public float intensity = 1f, range = 10f, spotAngle = 30f;
+        public float intensity = 1f;
     }
 
     public class Mesh : Object
@@ -283,12 +277,10 @@ namespace UnityEngine
 
     public class ParticleRenderer : Renderer { }
 
-    public sealed class GUILayoutOption { }
-
     /// <summary>Immediate-mode GUI: draws nothing.</summary>
     public static class GUILayout
     {
-        public static void Label(string text, params GUILayoutOption[] options) { }
+        public static void Label(string text) { }
         public static void BeginArea(Rect screenRect) { }
         public static void EndArea() { }
     }

@@ -17,16 +17,12 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         /// <summary>Scaled seconds since Host.Clear.</summary>
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
-        public static int frameCount { get; internal set; }
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
+            deltaTime = unscaledDeltaTime = time = 0f;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;
-            frameCount = 0;
         }
     }
 
