@@ -12,7 +12,7 @@ public static class Messenger {
 	/// KeyNotFoundException for an absent key. The cast throws InvalidCastException if the stored
 	/// delegate has another signature. A null entry combines to just the new handler. Adding the
 	/// same handler twice makes it run twice, and removing takes off one occurrence. Removing the
-	/// last handler leaves the key holding null.
+	/// last handler drops the key.
 	/// </summary>
 	static Dictionary<string, Delegate> eventTable = MessengerInternal.eventTable;
 	
@@ -68,8 +68,6 @@ public static class Messenger {
 		// The mode has been used by OnBroadcasting and nothing from here on reads it. A name with
 		// no entry returns silently rather than throwing.
 		if (eventTable.TryGetValue(eventType, out d)) {
-			// A null entry, as left once the last listener is removed, also fails this test and
-			// reaches the throw below.
 			Callback callback = d as Callback;
 			
 			// If the stored delegate matches the expected type, then call the handlers
@@ -149,8 +147,7 @@ public static class Messenger<T> {
 		Delegate d;
 		// A name with no entry returns silently.
 		if (Messenger<T>.eventTable.TryGetValue(eventType, out d)) {
-			// Matches only entries added with this same T; a null entry left by removals also
-			// fails here.
+			// Matches only entries added with this same T.
 			Callback<T> callback = d as Callback<T>;
 			
 			// If the stored delegate matches the expected type, then call the handlers.
@@ -228,7 +225,7 @@ public static class Messenger<T, U> {
 		// Retrieve the listeners for this event type
 		Delegate d;
 		if (Messenger<T, U>.eventTable.TryGetValue(eventType, out d)) {
-			// A null entry or one with different parameter types falls through to the throw.
+			// An entry with different parameter types falls through to the throw.
 			Callback<T, U> callback = d as Callback<T, U>;
 			
 			// If the stored delegate matches the expected type, then call the handlers.
@@ -306,7 +303,7 @@ public static class Messenger<T, U, V> {
 		// Retrieve the listeners for this event type
 		Delegate d;
 		if (Messenger<T, U, V>.eventTable.TryGetValue(eventType, out d)) {
-			// A null entry or one with different parameter types falls through to the throw.
+			// An entry with different parameter types falls through to the throw.
 			Callback<T, U, V> callback = d as Callback<T, U, V>;
 			
 			// If the stored delegate matches the expected type, then call the handlers.

@@ -7,7 +7,7 @@ public delegate void Callback<T, U>(T arg1, U arg2);
 public delegate void Callback<T, U, V>(T arg1, U arg2, V arg3);
 
 /// <summary>
-/// REQUIRE_LISTENER makes a broadcast to an event that has never had a listener an error.
+/// REQUIRE_LISTENER makes a broadcast to an event that has no listener an error.
 /// </summary>
 public enum MessengerMode {
 	DONT_REQUIRE_LISTENER,
@@ -37,7 +37,13 @@ static internal class MessengerInternal {
 		OnListenerAdding(eventType, listenerBeingRemoved);
 	}
 
+	/// <summary>
+	/// Drops the entry of an event whose last listener has left.
+	/// </summary>
 	static public void OnListenerRemoved(string eventType) {
+		if (eventTable[eventType] == null) {
+			eventTable.Remove(eventType);
+		}
 	}
 
 	static public void OnBroadcasting(string eventType, MessengerMode mode) {

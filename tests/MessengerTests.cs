@@ -71,7 +71,7 @@ public class MessengerTests : EngineTest
 	}
 
 	[Fact]
-	public void RemovingTakesOffOneOccurrenceAndTheLastLeavesAnEmptyEntry()
+	public void RemovingTakesOffOneOccurrenceAndTheLastDropsTheEvent()
 	{
 		List<string> heard = new List<string>();
 		Callback<string> a = s => heard.Add("a" + s);
@@ -86,6 +86,7 @@ public class MessengerTests : EngineTest
 		Messenger<string>.RemoveListener("L2.rm", a);
 		Messenger<string>.RemoveListener("L2.rm", b);
 		Assert.Equal("BroadcastException", Fails(() => Messenger<string>.Broadcast("L2.rm", "3")));
+		Messenger<string>.Broadcast("L2.rm", "3", MessengerMode.DONT_REQUIRE_LISTENER);
 		Messenger<string>.AddListener("L2.rm", b);
 		Messenger<string>.Broadcast("L2.rm", "4");
 
