@@ -95,9 +95,10 @@ public class ObjectEmitter : MonoBehaviour
 			rndVel.x *= randomAngularVelocity.x;
 			rndVel.y *= randomAngularVelocity.y;
 			rndVel.z *= randomAngularVelocity.z;
+			obj.rigidbody.angularVelocity += rndVel;
 
 			// Advances the object one physics step along its velocity.
-			obj.transform.Translate(obj.rigidbody.velocity * Time.fixedDeltaTime);
+			obj.transform.position += obj.rigidbody.velocity * Time.fixedDeltaTime;
 		}
 	}
 }
