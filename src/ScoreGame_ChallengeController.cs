@@ -17,6 +17,7 @@ public class ScoreGame_ChallengeController : StateMachine
 		State state = rootState.AddState("state", null, null, ActionStateActive);
 
 		rootState.initialState = state;
+		SetupChallengeList();
 	}
 
 	public void ActionStateActive()

@@ -41,7 +41,7 @@ public class ChallengeTests : EngineTest
 	{
 		ScoreGame_Challenge[] challenges = Scene(2, 5f, 10f, 20f);
 		TextMesh first = Text(0), second = Text(1);
-		Host.Frames(2);
+		Host.Frame();
 		Assert.Equal("Reach a score of 5", first.text);
 		Assert.Equal("Reach a score of 10", second.text);
 
