@@ -19,7 +19,7 @@ public class LD22_Wrapper : MonoBehaviour {
 			// Places it 49 units from the player on the opposite side, just inside the 50 range,
 			// so it does not wrap again straight away.
 			transform.position = centre.position;
-			transform.Translate(-centreOffset.normalized * 49f);
+			transform.position -= centreOffset.normalized * 49f;
 		}
 	}
 	

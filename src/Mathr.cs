@@ -110,7 +110,8 @@ public class Mathr : MonoBehaviour {
 	public static float AngleDifferenceMagnitude(Vector3 first, Vector3 second){
 		first.Normalize();
 		second.Normalize();
-		float dotTemp = Vector3.Dot(first, second);
+		// Rounding can put the dot of two unit vectors just past 1, where Acos gives NaN.
+		float dotTemp = Mathf.Clamp(Vector3.Dot(first, second), -1f, 1f);
 		float angle = Mathf.Acos(dotTemp);
 		angle *= Mathf.Rad2Deg;
 		return angle;

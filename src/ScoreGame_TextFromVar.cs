@@ -17,9 +17,9 @@ public class ScoreGame_TextFromVar : MonoBehaviour {
 	void Update () {
 		object variable = variableHolder.GetVar(variableKey);
 		
-		// Floats are rounded to the nearest int, so 12.6 shows as 13. A null value adds nothing to
-		// the text.
-		if (variable is float) {
+		// With roundFloatToInt on, floats are rounded to the nearest int, so 12.6 shows as 13. A null
+		// value adds nothing to the text.
+		if (roundFloatToInt && variable is float) {
 			variable = Mathf.RoundToInt((float)variable);
 		}
 		

@@ -19,9 +19,9 @@ public class TextFromVar : MonoBehaviour
 	private void Update()
 	{
 		object v = variableHolder.GetVar(variableKey);
-		// A float variable is rounded before display; e.g. 2.5 and 3.5 both show as even integers
-		// under Mathf.RoundToInt.
-		if(v is float)
+		// With roundFloatToInt on, a float variable is rounded before display; e.g. 2.5 and 3.5 both
+		// show as even integers under Mathf.RoundToInt.
+		if(roundFloatToInt && v is float)
 		{
 			v = Mathf.RoundToInt((float)v);
 		}

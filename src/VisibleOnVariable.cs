@@ -9,9 +9,9 @@ public class VisibleOnVariable : MonoBehaviour {
 	public bool invert;
 	
 	/// <summary>
-	/// Starts false, so a variable that is already false on the first frame triggers no change.
+	/// Starts unset, so the variable's state is applied on the first frame.
 	/// </summary>
-	private bool lastValue;
+	private bool? lastValue;
 	private UISprite[] uiSprites;
 
 	void Start () {

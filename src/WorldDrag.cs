@@ -41,8 +41,7 @@ public class WorldDrag : MonoBehaviour
 		// Offset from the grabbed point's current world position to the cursor hit, so the grab
 		// point stays under the mouse.
 		Vector3 targetPoint = pullPoint - transform.TransformPoint(grabPoint);
-		// Translate uses the toMove transform's local axes by default.
-		toMove.Translate(targetPoint);
+		toMove.position += targetPoint;
 	}
 
 	private void StartDrag()
