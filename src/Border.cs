@@ -228,22 +228,22 @@ public class Border : MonoBehaviour {
 		solidXMax.gameObject.active = true;
 		// Example: center.x 0, size.x 100, width 5 gives a centre of 52.5, so the wall spans 50 to
 		// 55 with its inner face on the edge. Depth is fixed at 50.
-		solidXMax.center = new Vector3 (this.center.x + this.size.x / 2.0f + solidBorderWidth / 2.0f, 0, 0);
+		solidXMax.center = new Vector3 (this.center.x + this.size.x / 2.0f + solidBorderWidth / 2.0f, this.center.y, this.center.z);
 		solidXMax.size = new Vector3( solidBorderWidth, this.size.y, 50f);
 	}
 	void UpdateSolidXMin () {
 		solidXMin.gameObject.active = true;
-		solidXMin.center = new Vector3 (this.center.x - this.size.x / 2.0f - solidBorderWidth / 2.0f, 0, 0);
+		solidXMin.center = new Vector3 (this.center.x - this.size.x / 2.0f - solidBorderWidth / 2.0f, this.center.y, this.center.z);
 		solidXMin.size = new Vector3( solidBorderWidth, this.size.y, 50f);
 	}
 	void UpdateSolidYMax () {
 		solidYMax.gameObject.active = true;
-		solidYMax.center = new Vector3 (0, this.center.y + this.size.y / 2.0f + solidBorderWidth / 2.0f, 0);
+		solidYMax.center = new Vector3 (this.center.x, this.center.y + this.size.y / 2.0f + solidBorderWidth / 2.0f, this.center.z);
 		solidYMax.size = new Vector3( this.size.x, solidBorderWidth, 50f);
 	}
 	void UpdateSolidYMin () {
 		solidYMin.gameObject.active = true;
-		solidYMin.center = new Vector3 (0, this.center.y - this.size.y / 2.0f - solidBorderWidth / 2.0f, 0);
+		solidYMin.center = new Vector3 (this.center.x, this.center.y - this.size.y / 2.0f - solidBorderWidth / 2.0f, this.center.z);
 		solidYMin.size = new Vector3( this.size.x, solidBorderWidth, 50f);
 	}
 	

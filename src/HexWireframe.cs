@@ -12,7 +12,7 @@ public class HexWireframe : Wireframe
 
 	/// <summary>
 	/// Closed hexagon at z = -height, seven points with the last repeating the first. len is
-	/// side·sin 60°, e.g. 0.866 for size 1; every point is shifted by len and by temp·size.
+	/// side·sin 60°, e.g. 0.866 for size 1; every point is shifted by len, by temp·size and by center.
 	/// </summary>
 	protected override Vector3[] GetVertices ()
 	{
@@ -28,7 +28,7 @@ public class HexWireframe : Wireframe
 		vecs[5] = new Vector3(len,2f*side,-height);
 		vecs[6] = vecs[0];
 		for(int i = 0; i<vecs.Length;i++){
-			vecs[i]-=new Vector3(len,len,0);
+			vecs[i]+=center-new Vector3(len,len,0);
 			vecs[i].y -=temp*size;
 		}
 		

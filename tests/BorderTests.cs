@@ -25,21 +25,22 @@ public class BorderTests : EngineTest
 	public void WallsHoldABodyInsideTheOutlinedArea()
 	{
 		Border border = Area(false);
-		Rigidbody right = Body(new Vector3(6f, 0f, 0f), new Vector3(10f, 0f, 0f));
-		Rigidbody left = Body(new Vector3(-6f, 2f, 0f), new Vector3(-10f, 0f, 0f));
-		Rigidbody up = Body(new Vector3(2f, 2f, 0f), new Vector3(0f, 10f, 0f));
-		Rigidbody down = Body(new Vector3(-2f, -2f, 0f), new Vector3(0f, -10f, 0f));
+		border.center = new Vector3(4f, 3f, 0f);   // the area spans x -6..14 and y -2..8
+		Rigidbody right = Body(new Vector3(10f, 7f, 0f), new Vector3(10f, 0f, 0f));
+		Rigidbody left = Body(new Vector3(-2f, 7f, 0f), new Vector3(-10f, 0f, 0f));
+		Rigidbody up = Body(new Vector3(12f, 5f, 3f), new Vector3(0f, 10f, 0f));
+		Rigidbody down = Body(new Vector3(12f, 1f, 3f), new Vector3(0f, -10f, 0f));
 
 		Host.Frames(60);
 
-		Assert.InRange(right.transform.position.x, 8f, 9.6f);
-		Assert.InRange(left.transform.position.x, -9.6f, -8f);
-		Assert.InRange(up.transform.position.y, 3f, 4.6f);
-		Assert.InRange(down.transform.position.y, -4.6f, -3f);
+		Assert.InRange(right.transform.position.x, 12f, 13.6f);
+		Assert.InRange(left.transform.position.x, -5.6f, -4f);
+		Assert.InRange(up.transform.position.y, 6f, 7.6f);
+		Assert.InRange(down.transform.position.y, -1.6f, 0f);
 		LineRenderer line = border.GetComponent<LineRenderer>();
 		Assert.Equal(5, line.positionCount);
-		Assert.Equal(new Vector3(-10f, 5f, 0f), line.GetPosition(0));
-		Assert.Equal(new Vector3(10f, -5f, 0f), line.GetPosition(2));
+		Assert.Equal(new Vector3(-6f, 8f, 0f), line.GetPosition(0));
+		Assert.Equal(new Vector3(14f, -2f, 0f), line.GetPosition(2));
 		Assert.Equal(line.GetPosition(0), line.GetPosition(4));
 	}
 

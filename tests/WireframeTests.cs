@@ -73,7 +73,9 @@ public class WireframeTests : EngineTest
 	public void HexWireframeIsAClosedRegularHexagonAroundTheCentre()
 	{
 		GameObject body = Entity();
-		body.AddComponent<HexWireframe>().size = 2f;
+		HexWireframe hex = body.AddComponent<HexWireframe>();
+		hex.size = 2f;
+		hex.center = new Vector3(1f, 0.5f, 0f);
 		body.SetActive(true);
 		LineRenderer line = body.GetComponent<LineRenderer>();
 
@@ -85,7 +87,7 @@ public class WireframeTests : EngineTest
 			Assert.Equal(2f, (line.GetPosition(i + 1) - line.GetPosition(i)).magnitude, 3);
 			Assert.Equal(-1.1f, line.GetPosition(i).z, 3);
 		}
-		Assert.True(new Vector2(middle.x, middle.y).magnitude < 0.05f, "centre " + middle);
+		Assert.True(new Vector2(middle.x - 1f, middle.y - 0.5f).magnitude < 0.05f, "centre " + middle);
 	}
 
 	[Fact]
