@@ -104,13 +104,12 @@ public class Mathr : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Gives degrees in 0..180; a dot product slightly outside -1..1 from rounding makes Acos
-	/// return NaN.
+	/// Gives degrees in 0..180; the dot product is kept within -1..1, where rounding could push it
+	/// past and make Acos return NaN.
 	/// </summary>
 	public static float AngleDifferenceMagnitude(Vector3 first, Vector3 second){
 		first.Normalize();
 		second.Normalize();
-		// Rounding can put the dot of two unit vectors just past 1, where Acos gives NaN.
 		float dotTemp = Mathf.Clamp(Vector3.Dot(first, second), -1f, 1f);
 		float angle = Mathf.Acos(dotTemp);
 		angle *= Mathf.Rad2Deg;
