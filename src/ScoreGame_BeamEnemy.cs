@@ -80,7 +80,7 @@ public class ScoreGame_BeamEnemy : StateMachine
 		ambientAudio= entity.GetEntityComponent<AmbientAudio>() as AmbientAudio;
 	}
 
-	void OnGizmosSelected()
+	void OnDrawGizmosSelected()
 	{
 		if (entity != null)
 		{
@@ -168,7 +168,8 @@ public class ScoreGame_BeamEnemy : StateMachine
 			player = EntityController.FindWithTag("Player");
 		}
 
-		targeterFleeAlly.weight = Weight(player.transform.position, targeterFleeAlly);
+		if (player != null)
+			targeterFleeAlly.weight = Weight(player.transform.position, targeterFleeAlly);
 	}
 
 

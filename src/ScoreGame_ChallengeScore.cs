@@ -13,8 +13,7 @@ public class ScoreGame_ChallengeScore : ScoreGame_Challenge
 	{
 		EntityController ec = EntityController.FindWithTag ("GameController");
 		float score = System.Convert.ToSingle(ec.GetVar("score"));
-		// The comparison is strict, so a score equal to requiredScore does not satisfy it.
-		if (score > this.requiredScore)
+		if (score >= this.requiredScore)
 			return true;
 		return false;
 	}

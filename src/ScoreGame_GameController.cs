@@ -69,6 +69,11 @@ public class ScoreGame_GameController : StateMachine
         entity.v["screenFlashBaseAlpha"] = 0.1f;
         entity.v["objectScreenFlash"] = objectScreenFlash;
         entity.v["stringsBeatenHighScore"] = stringsBeatenHighScore;
+        entity.v["highScore"] = 0;
+        entity.v["lastScore"] = 0;
+        entity.v["totalScore"] = 0;
+        entity.v["timesPlayed"] = 0;
+        entity.v["totalTime"] = 0f;
 
         if (savePlayerPrefs)
         {

@@ -14,8 +14,8 @@ public class ScoreGame_ScoreTile : StateMachine {
 
 	// Use this for initialization
 	void Start () {
-	    // The static list is shared by all tiles and only grows; each tile adds itself once on
-	    // Start.
+	    // The static list is shared by all tiles; each tile adds itself once on Start and leaves
+	    // it when destroyed.
 	    if(list == null)
 			list = new List<ScoreGame_ScoreTile>();
 		list.Add(this);
@@ -32,6 +32,11 @@ public class ScoreGame_ScoreTile : StateMachine {
 		stateInactive.AddTransition(new Trigger(TriggerTileActivated), null, stateActive);
 		stateActive.AddTransition(new Trigger(TriggerTileDeactivated), ActionTileDeactivated, stateInactive);
 		stateActive.AddTransition(new Trigger(TriggerCollected), ActionCollected, stateInactive);
+	}
+
+	void OnDestroy () {
+		if(list != null)
+			list.Remove(this);
 	}
 
     public void ActionActiveEntry()

@@ -49,7 +49,7 @@ public class ScoreGame_UIController : EntityComponent {
 
 	public override void OnEnable() {
 		
-		base.OnDisable();
+		base.OnEnable();
 		
 		// Each listener added here must be removed in OnDisable with the same delegate, or events
 		// keep reaching this component after it is disabled.
@@ -179,8 +179,8 @@ public class ScoreGame_UIController : EntityComponent {
 		
 		if (mainMenuVisible) {
 			Fade(spriteMutedFalse.gameObject, mainMenuAlpha, 0);
-			spriteMutedFalse.enabled = true;
 		}
+		spriteMutedFalse.enabled = true;
 
 		// This must run before the transition. Otherwise Fade would still force alpha 0 and
 		// ComponentEnabled would keep the slider disabled.
@@ -188,9 +188,9 @@ public class ScoreGame_UIController : EntityComponent {
 		if (mainMenuVisible) {
 			Transition(volumeSlider.gameObject, mainMenuAlpha, 0, true);
 		} else {
-			// With the menu closed, the slider is reactivated and its controls re-enabled, but it
-			// stays at alpha 0.
-			Transition(volumeSlider.gameObject, 0, 0, true);
+			// With the menu closed, the slider stays at alpha 0 with its controls off until the menu
+			// shows it again.
+			Transition(volumeSlider.gameObject, 0, 0, false);
 		}
 	}
 
@@ -266,7 +266,7 @@ public class ScoreGame_UIController : EntityComponent {
 		// GetComponentsInChildren includes the target's own Transform but skips inactive children.
 		Transform[] children = target.GetComponentsInChildren<Transform>();
 		foreach (Transform c in children) {
-			hiddenObjects.Add(c.gameObject);
+			if (!hiddenObjects.Contains(c.gameObject)) hiddenObjects.Add(c.gameObject);
 		}
 	}
 	

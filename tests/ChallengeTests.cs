@@ -64,9 +64,6 @@ public class ChallengeTests : EngineTest
 		Assert.Equal("", second.text);
 
 		game.SetVar("score", 5);
-		Host.Frame();
-		Assert.False(challenges[1].complete);
-		game.SetVar("score", 6);
 		Host.Frames(2);
 		Assert.True(challenges[1].complete);
 		Assert.Equal("", first.text);

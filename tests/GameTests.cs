@@ -108,6 +108,14 @@ public class GameTests : EngineTest
 		ScoreGame_UIController ui = Game.GetComponentInChildren<ScoreGame_UIController>();
 		Assert.True(Alpha(ui.menuButton) > 0.25f);
 		Assert.Equal(0f, Alpha(ui.controls));
+		Assert.Same(Game, ui.entity);
+
+		Host.Clear(7);
+		scene = ScoreGameScene.Build();
+		scene.game.savePlayerPrefs = false;
+		Host.Frames(2);
+		Assert.Equal("preGame", State);
+		Assert.Equal(0, Game.GetVar("highScore"));
 	}
 
 	[Fact]
@@ -340,6 +348,11 @@ public class GameTests : EngineTest
 		Assert.Equal(1f, AudioListener.volume);
 		Restart();
 		Assert.False(scene.game.muted);
+
+		Press("Mute");
+		Press("Mute");
+		Press("Menu");
+		Assert.True(Game.GetComponentInChildren<ScoreGame_UIController>().spriteMutedFalse.enabled);
 	}
 
 	[Fact]
