@@ -28,9 +28,9 @@ public class BorderWrap : MonoBehaviour {
 		// Need so that Trail/star Renderers used on an external rigidbody are taken care off. Also reduces the amount of unfound rigidbodies (lasers)
 		Rigidbody otherRi = null;
 		Transform otherTransform = other.transform;
-		// Walks up at most five levels from the hit collider. When a Rigidbody is found,
-		// otherTransform is the transform holding it, and that is what gets moved.
-		for (int i = 0; i < 5; i += 1) {
+		// Walks up at most five levels from the hit collider, stopping at the root. When a Rigidbody
+		// is found, otherTransform is the transform holding it, and that is what gets moved.
+		for (int i = 0; i < 5 && otherTransform != null; i += 1) {
 			if (otherTransform.rigidbody != null) {
 				otherRi = otherTransform.rigidbody;
 				break;

@@ -12,7 +12,7 @@ public class DictionaryR  {
 	public List<KeyValuePairR> list;
 	
 	public DictionaryR(){
-
+		list = new List<KeyValuePairR>();
 	}
 	
 	public bool ContainsKey(string inKey){

@@ -19,7 +19,7 @@ public class EntityController : MonoBehaviour{
 	public ConfigurableJoint configurableJoint;
 	[SerializeField,HideInInspector]
 	private bool useRigidbody = false;
-	private Collider[] disabledColliders;
+	private Collider[] disabledColliders = new Collider[0];
 	[HideInInspector,SerializeField]
 	public List<EntityComponent> entityComponentList = new List<EntityComponent>();
 	[HideInInspector,SerializeField]

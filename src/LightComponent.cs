@@ -69,7 +69,7 @@ public class LightComponent : EntityComponent {
 				}
 			}
 			else if(diff<0f){
-				if(light.intensity<fadeTo){
+				if(light.intensity<=fadeTo){
 					// on is already false after FadeOff; setting it again keeps the light off once
 					// the fade ends.
 					on = false;

@@ -25,7 +25,7 @@ public class RFollowCamera : EntityComponent {
 	void Update () {
 	
 		// Moves to the weighted average of the subject positions. Example: weights 1 and 3 at x=0
-		// and x=4 give x=3. A total weight of 0, as with an empty list, divides by zero.
+		// and x=4 give x=3. With a total weight of 0, as with an empty list, it stays where it is.
 		Vector3 position = Vector3.zero;
 		float totalWeight = 0f;
 		foreach(Subject subject in subjects){
@@ -33,6 +33,7 @@ public class RFollowCamera : EntityComponent {
 			position += subject.weightedPosition;
 			totalWeight += subject.weight;
 		}
+		if(totalWeight == 0f) return;
 		position/=totalWeight;
 		
 		transform.position = position;

@@ -217,6 +217,11 @@ public class StateGraph : State {
 		List<Action> actions = new List<Action>();
 
 		if(level > 0) {
+			// A graph that is not active is entered afresh: with exitSubstates its remembered substate
+			// was exited when the graph was left, so it is neither entered nor exited again.
+			State active = this;
+			while(active.parent != null && active.parent.currentState == active) active = active.parent;
+			if(exitSubstates && active.parent != null) currentState = null;
 			actions.AddRange(parent.ProcessDown(this, level-1, debugStates));
 		}
 

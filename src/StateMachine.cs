@@ -307,7 +307,7 @@ public class StateMachine : EntityComponent {
 
 	private Collision TransformInCollisionList (Transform inTransform, List<Collision> collisionList) {
 		foreach(Collision collision in collisionList) {
-			if(collision.rigidbody.transform == inTransform) return collision;
+			if(collision.transform == inTransform) return collision;
 		}
 		return null;
 	}

@@ -59,9 +59,8 @@ public static class Steering
 		float slowRadius,
 		float maxAngularSpeed)
 	{
-		// The plain difference of Euler angles does not wrap, so 350 and 10 give 340 instead of
-		// 20.
-		Vector3 rotation = from - to;
+		// Each angle turns the short way round, so 350 to 10 gives 20.
+		Vector3 rotation = new Vector3(Mathf.DeltaAngle(from.x, to.x), Mathf.DeltaAngle(from.y, to.y), Mathf.DeltaAngle(from.z, to.z));
 		return Align(rotation, targetRadius, slowRadius, maxAngularSpeed);
 	}
 

@@ -38,9 +38,7 @@ public class TargeterMatchOrientation : Targeter
 		if(target != null)
 		{
 			goal.orientationVector = target.up;
-			// The goal is brand new at this point, so this branch does not run unless a subclass
-			// set the flag first. Direction then only comes from the reversal below.
-			if(goal.useDirectionVector)
+			if(outputDirection != OutputType.None)
 			{
 				goal.DirectionVector = goal.orientationVector;
 			}

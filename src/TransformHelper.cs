@@ -70,9 +70,9 @@ public class TransformHelper : HelperBase {
 			break;
 
 		// Takes the oldest queued value but keeps the last one, so repeated reads after the queue
-		// drains return the final message.
+		// drains return the final message; before any message, value is returned as it is.
 		case TargetOrigin.Message:
-			value = receivedValues[0];
+			if(receivedValues.Count > 0) value = receivedValues[0];
 			if(receivedValues.Count > 1){
 				receivedValues.Remove(value);
 			}

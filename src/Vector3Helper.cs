@@ -59,9 +59,10 @@ public class Vector3Helper : HelperBase {
 			}
 			break;
 
-		// Takes the oldest queued position but keeps the last; an empty queue throws.
+		// Takes the oldest queued position but keeps the last; before any message, value is
+		// returned as it is.
 		case TargetOrigin.Message:
-			value = receivedValues[0];
+			if(receivedValues.Count > 0) value = receivedValues[0];
 			if(receivedValues.Count > 1){
 				receivedValues.Remove(value);
 			}

@@ -91,6 +91,9 @@ public class BehaviourTests : EngineTest
 		score.roundFloatToInt = false;
 		Host.Frame();
 		Assert.Equal("Score 12.6!", score.GetComponent<TextMesh>().text);
+		follow.subjects.ForEach(s => s.weight = 0f);
+		Host.Frame();
+		Near(new Vector3(-35.75f, 2f, 0f), followObject.transform.position);
 	}
 
 	[Fact]
@@ -278,7 +281,7 @@ public class BehaviourTests : EngineTest
 		Assert.Same(always, WeightedString.GetRandom(new List<WeightedString> { never, always }, 0.5f));
 		Assert.Equal(1f, always.weight);
 
-		DictionaryR dictionary = new DictionaryR { list = new List<KeyValuePairR>() };
+		DictionaryR dictionary = new DictionaryR();
 		dictionary.SetVar("speed", 2f);
 		dictionary.SetVar("name", "ship");
 		dictionary.SetVar("speed", 3f);

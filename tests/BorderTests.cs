@@ -65,6 +65,16 @@ public class BorderTests : EngineTest
 		Assert.InRange(left.transform.position.x, 107f, 110f);
 		Assert.InRange(up.transform.position.y, -5f, -2f);
 		Assert.InRange(ship.transform.position.y, 2f, 5f);
+
+		// A border on a moving body also sees colliders with no rigidbody at all leave.
+		Border carried = Area(true);
+		carried.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		GameObject beam = new GameObject("beam");
+		beam.AddComponent<BoxCollider>();
+		Host.Frames(2);
+		beam.transform.position = new Vector3(30f, 0f, 0f);
+		Assert.DoesNotContain("Exception", Printed(() => Host.Frames(2)));
+		Assert.Equal(30f, beam.transform.position.x);
 	}
 
 	[Fact]

@@ -18,6 +18,17 @@ public abstract class EngineTest : IDisposable
 		Host.Clear(7);
 	}
 
+	/// <summary>What the engine printed while run ran; an exception it caught shows as "Exception: ...".</summary>
+	protected static string Printed(Action run)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try { run(); }
+		finally { Console.SetOut(console); }
+		return printed.ToString();
+	}
+
 	public void Dispose()
 	{
 		Host.Clear();

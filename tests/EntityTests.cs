@@ -109,6 +109,7 @@ public class EntityTests : EngineTest
 		Assert.Null(entity.rigidbody);
 		Assert.False(entity.UseRigidbody);
 
+		entity.EnableColliders();
 		entity.DisableColliders();
 		Assert.False(hull.activeSelf);
 		entity.EnableColliders();

@@ -90,6 +90,8 @@ public class HelperTests : EngineTest
 		latest.messageName = "helperTestsLatest";
 		latest.messageUseLatest = true;
 		latest.Setup(self, owner);
+		Assert.Null(latest.GetValue());
+		Assert.Equal(Vector3.zero, queued.GetValue());
 
 		Messenger<Vector3>.Broadcast("helperTestsQueued", Vector3.one);
 		Messenger<Vector3>.Broadcast("helperTestsQueued", Vector3.up);

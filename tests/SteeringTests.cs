@@ -205,6 +205,12 @@ public class SteeringTests : EngineTest
 		match.outputOrientationVector = OutputType.None;
 		Host.Frames(2);
 		Assert.Equal(JointDriveMode.None, joint.angularYZDrive.mode);
+		match.outputDirection = OutputType.Reversed;
+		Host.Frame();
+		Assert.Equal(1f, match.goal.DirectionVector.x, 3);
+
+		Vector3 turn = Steering.AlignToEuler(new Vector3(0f, 0f, 350f), new Vector3(0f, 0f, 10f), 1f, 40f, 8f);
+		Near(new Vector3(0f, 0f, 4f), turn);   // 20 degrees the short way, half of the slow radius
 	}
 
 	[Fact]

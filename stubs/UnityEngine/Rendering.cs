@@ -189,7 +189,9 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public Color color = Color.white;
-        public float intensity = 1f;
+        float lightIntensity = 1f;
+        /// <summary>Never goes below 0, as in Unity.</summary>
+        public float intensity { get { return lightIntensity; } set { lightIntensity = Mathf.Max(0f, value); } }
     }
 
     public class Mesh : Object
