@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 // Components that perform decisive elements of the entity's function
 public class EntityComponent : EntityComponentBase{
-	private LinkedList<EntityComponentmod> modList = new LinkedList<EntityComponentmod>(); // list of mods to this component
+	private LinkedList<EntityComponentMod> modList = new LinkedList<EntityComponentMod>(); // list of mods to this component
 	
 	[SerializeField,HideInInspector]
 	public bool editorShowComponent = true;
@@ -52,7 +52,7 @@ public class EntityComponent : EntityComponentBase{
 	// processes
 	public override void ProcessBase(){
 		base.ProcessBase();
-		foreach(EntityComponentmod mod in modList){
+		foreach(EntityComponentMod mod in modList){
 			mod.ProcessBase();
 		}
 	}
@@ -75,7 +75,7 @@ public class EntityComponent : EntityComponentBase{
 	virtual protected void LateProcess(){} // does nothing on base
 	
 	// mods
-	public void AddMod(EntityComponentmod newMod){ // adds a mod to the list of mods for this component
+	public void AddMod(EntityComponentMod newMod){ // adds a mod to the list of mods for this component
 		if(newMod != null){
 			// The mod is set up with this component before it is stored, so a mod is never in the
 			// list without its component.
@@ -83,7 +83,7 @@ public class EntityComponent : EntityComponentBase{
 			modList.AddLast(newMod);
 		}
 	}
-	public void RemoveMod(EntityComponentmod oldMod){ // removes a mod from the list of mods for this component
+	public void RemoveMod(EntityComponentMod oldMod){ // removes a mod from the list of mods for this component
 		if(oldMod != null){
 			modList.Remove(oldMod);
 		}

@@ -99,7 +99,7 @@ public class BorderTests : EngineTest
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
 		GameObject area = new GameObject("area");
-		area.AddComponent<BordermodMatchToScreen>();
+		area.AddComponent<BorderModMatchToScreen>();
 
 		Host.Frames(2);
 

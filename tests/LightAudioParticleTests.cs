@@ -135,7 +135,7 @@ public class LightAudioParticleTests : EngineTest
 	{
 		GameObject car = Entity("car");
 		Engine(car, 50f);
-		AmbientmodPitch mod = car.AddComponent<AmbientmodPitch>();
+		AmbientModPitch mod = car.AddComponent<AmbientModPitch>();
 		mod.modBasedOnSpeed = true;
 		mod.useMaxPitchMod = true;
 		mod.maxPitchMod = 1.5f;

@@ -21,7 +21,7 @@ public class WireframeTests : EngineTest
 		box.size = new Vector3(2f, 4f, 1f);
 		box.center = new Vector3(1f, 0f, 0f);
 		box.lineWidth = 0.5f;
-		WireframemodWidth mod = body.AddComponent<WireframemodWidth>();
+		WireframeModWidth mod = body.AddComponent<WireframeModWidth>();
 		mod.modBasedOnSpeed = true;
 		mod.minSpeed = 2f;
 		mod.standardSpeed = 10f;
@@ -48,7 +48,7 @@ public class WireframeTests : EngineTest
 		GameObject body = Entity();
 		body.AddComponent<Rigidbody>();
 		body.AddComponent<HexWireframe>().lineWidth = 2f;
-		WireframemodWidth mod = body.AddComponent<WireframemodWidth>();
+		WireframeModWidth mod = body.AddComponent<WireframeModWidth>();
 		mod.modBasedOnSpeed = true;
 		mod.standardSpeed = 10f;
 		mod.useMaxWidthMod = true;

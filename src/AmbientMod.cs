@@ -1,11 +1,11 @@
 using UnityEngine;
 
 [RequireComponent(typeof(AmbientAudio))]
-public class Ambientmod : EntityComponentmod {
+public class AmbientMod : EntityComponentMod {
 
 	protected AmbientAudio ambient;
 
-    public Ambientmod() {
+    public AmbientMod() {
     }
 
 	/// <summary>

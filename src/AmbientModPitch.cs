@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class AmbientmodPitch : Ambientmod {
+public class AmbientModPitch : AmbientMod {
 
 	public float standardSpeed = 100f;
 	public float maxPitchMod = 1f;
@@ -9,7 +9,7 @@ public class AmbientmodPitch : Ambientmod {
 	public bool useMaxPitchMod;
 	public bool useMinPitchMod;
 
-    public AmbientmodPitch() {
+    public AmbientModPitch() {
     }
 
 	/// <summary>

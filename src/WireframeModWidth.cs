@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class WireframemodWidth : Wireframemod {
+public class WireframeModWidth : WireframeMod {
 	
 	public bool modBasedOnSpeed;
 	public float minSpeed;
@@ -10,7 +10,7 @@ public class WireframemodWidth : Wireframemod {
 	public bool useMinWidthMod;
 	public float minWidthMod = 0f;
 
-    public WireframemodWidth() {
+    public WireframeModWidth() {
     }
 	
 	protected override void Process ()

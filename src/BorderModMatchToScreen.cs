@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class BordermodMatchToScreen : MonoBehaviour {
+public class BorderModMatchToScreen : MonoBehaviour {
 	Border border;
 	
 	// Add Border (unchangable by inspector) + match screen size + scale
@@ -16,7 +16,7 @@ public class BordermodMatchToScreen : MonoBehaviour {
 			border.drawGizmo = true;
 		}
 		
-		// If BordermodMatchToScreen is not childed to Camera and is not on a Camera
+		// If BorderModMatchToScreen is not childed to Camera and is not on a Camera
 		if (this.transform.parent != Camera.main.transform && GetComponent<Camera>() == null) {
 			// Parented to the main camera so the border moves with it.
 			this.transform.parent = Camera.main.transform;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // A mod for an EntityComponent
-public class EntityComponentmod : MonoBehaviour{
+public class EntityComponentMod : MonoBehaviour{
 	[System.NonSerialized]
 	protected EntityComponent component;
 	

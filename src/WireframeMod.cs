@@ -1,10 +1,10 @@
 using UnityEngine;
 
-public class Wireframemod : EntityComponentmod {
+public class WireframeMod : EntityComponentMod {
 	
 	protected Wireframe wireframe;
 
-    public Wireframemod() {
+    public WireframeMod() {
     }
 	
 	public override void SetupFromEntityComponent (EntityComponent newComponent)
