@@ -10,9 +10,9 @@ public static class Condition {
 		if (collision.rigidbody != null) {
 			// The variable is cast to bool, so a flag stored as a non-bool throws instead of
 			// returning false.
-			EntityController entityContoller = collision.rigidbody.GetComponent<EntityController> ();
-			if(entityContoller != null && entityContoller.ContainsVar(inFlag)) {
-				bool flag = (bool)entityContoller.GetVar(inFlag);
+			EntityController entityController = collision.rigidbody.GetComponent<EntityController> ();
+			if(entityController != null && entityController.ContainsVar(inFlag)) {
+				bool flag = (bool)entityController.GetVar(inFlag);
 				if(flag) return true;
 			}
 		}
@@ -24,11 +24,11 @@ public static class Condition {
 	/// </summary>
 	public static bool CollidedWithNotFlag (Collision collision, string inFlag) {
 		if (collision.rigidbody != null) {
-			EntityController entityContoller = collision.rigidbody.GetComponent<EntityController> ();
-			if(entityContoller != null) {
-				if(!entityContoller.ContainsVar(inFlag)) return true;
+			EntityController entityController = collision.rigidbody.GetComponent<EntityController> ();
+			if(entityController != null) {
+				if(!entityController.ContainsVar(inFlag)) return true;
 				
-				bool flag = (bool)entityContoller.GetVar(inFlag);
+				bool flag = (bool)entityController.GetVar(inFlag);
 				if(!flag) return true;
 			}
 		}

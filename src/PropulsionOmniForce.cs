@@ -102,7 +102,7 @@ public class PropulsionOmniForce : Propulsion
 			//Process velocity.
 			if(goal.useVelocity)
 			{
-				goal.velocity = TrimSpeedtoMax(goal.velocity);
+				goal.velocity = TrimSpeedToMax(goal.velocity);
 			}
 			//Process position.
 			else if(goal.usePosition)
@@ -191,7 +191,7 @@ public class PropulsionOmniForce : Propulsion
 		}
 		else if(goal.useVelocity)
 		{
-			goal.velocity = TrimSpeedtoMax(goal.velocity);
+			goal.velocity = TrimSpeedToMax(goal.velocity);
 
 			// Acceleration is the velocity still missing: a goal of (5,0,0) while moving at
 			// (3,0,0) gives (2,0,0).
@@ -256,7 +256,7 @@ public class PropulsionOmniForce : Propulsion
 		}
 	}
 
-	protected Vector3 TrimSpeedtoMax(Vector3 velocity)
+	protected Vector3 TrimSpeedToMax(Vector3 velocity)
 	{
 		if(velocity.magnitude > maxSpeed)
 		{

@@ -319,7 +319,7 @@ public class ScoreGame_GameController : StateMachine
         useArrowKeysAsResetButton = false;
         // Arrow-key reset is held off for half a second so input still held from the round just
         // lost does not skip the post-game screen.
-        Invoke("AllowArrayKeysAsResetButton", 0.5f);
+        Invoke("AllowArrowKeysAsResetButton", 0.5f);
 
         print ("PostGame OnEntry");
 
@@ -473,7 +473,7 @@ public class ScoreGame_GameController : StateMachine
         gameOver = true;
     }
 
-    void AllowArrayKeysAsResetButton()
+    void AllowArrowKeysAsResetButton()
     {
         useArrowKeysAsResetButton = true;
     }

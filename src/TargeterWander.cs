@@ -67,7 +67,7 @@ public class TargeterWander : TargeterSeek
 		wanderTarget.eulerAngles = rotation;
 		wanderTarget.position = WanderCircleCenter();
 
-		// The target sits on the rim of a circle of radiusnwanderRadius, whose center lies
+		// The target sits on the rim of a circle of radius wanderRadius, whose center lies
 		// wanderOffset ahead.
 		wanderTarget.position += wanderRadius * wanderTarget.up;
 
