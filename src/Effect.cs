@@ -403,16 +403,16 @@ public static class Effect
 
     public static GameObject InstantiateObject(GameObject prefab, Vector3 position, bool randomOrientation)
     {
-        GameObject monster = (GameObject)Object.Instantiate(prefab, position, prefab.transform.rotation);
+        GameObject instance = (GameObject)Object.Instantiate(prefab, position, prefab.transform.rotation);
         // Keeps the prefab's name instead of the "(Clone)" suffix Instantiate adds.
-        monster.name = prefab.name;
+        instance.name = prefab.name;
         if (randomOrientation)
         {
             // Integer Random.Range excludes the maximum, so the spin is a whole number of degrees
             // from 0 to 359 about z, added to the prefab's rotation.
-            monster.transform.Rotate(new Vector3(0, 0, Random.Range(0, 360)));
+            instance.transform.Rotate(new Vector3(0, 0, Random.Range(0, 360)));
         }
-        return monster;
+        return instance;
     }
 
     public static List<EntityController> InstantiateEntityWithinCircle(EntityController prefabEntity, Vector3 centrePoint, int number, float minRange, float maxRange, bool randomOrientation)

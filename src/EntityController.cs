@@ -400,9 +400,8 @@ public class EntityController : MonoBehaviour{
 			EntityController closestController = gameobjects[0].GetComponent<EntityController>();
 			
 			EntityController tempController;
-			// Despite the name, this holds plain distances; as the first object is checked again,
-			// ties keep the earlier one.
-			float smallestSqrDistance = (position - closestController.transform.position).magnitude;
+			// As the first object is checked again, ties keep the earlier one.
+			float smallestDistance = (position - closestController.transform.position).magnitude;
 			float tempDistance;
 			
 			foreach(GameObject currentGameobject in gameobjects){
@@ -410,9 +409,9 @@ public class EntityController : MonoBehaviour{
 				
 				tempDistance = (position - tempController.transform.position).magnitude;
 				
-				if(tempDistance < smallestSqrDistance){
+				if(tempDistance < smallestDistance){
 					closestController = tempController;
-					smallestSqrDistance = tempDistance;
+					smallestDistance = tempDistance;
 				}
 			}
 			

@@ -5,14 +5,14 @@ public class HexWireframe : Wireframe
 	public float size = 1f;
 	public Vector3 center = Vector3.zero;
 	public float height = 1.1f;
-	float temp = 0.13f;
+	float verticalOffset = 0.13f;
 
     public HexWireframe() {
     }
 
 	/// <summary>
 	/// Closed hexagon at z = -height, seven points with the last repeating the first. len is
-	/// side·sin 60°, e.g. 0.866 for size 1; every point is shifted by len, by temp·size and by center.
+	/// side·sin 60°, e.g. 0.866 for size 1; every point is shifted by len, by verticalOffset·size and by center.
 	/// </summary>
 	protected override Vector3[] GetVertices ()
 	{
@@ -29,7 +29,7 @@ public class HexWireframe : Wireframe
 		vecs[6] = vecs[0];
 		for(int i = 0; i<vecs.Length;i++){
 			vecs[i]+=center-new Vector3(len,len,0);
-			vecs[i].y -=temp*size;
+			vecs[i].y -=verticalOffset*size;
 		}
 		
 		return vecs;

@@ -30,12 +30,12 @@ public class Mathr : MonoBehaviour {
 	/// in the XY plane with z = 0.
 	/// </summary>
 	public static Vector3 RandomPositionInCircle(float minDistance, float maxDistance){
-		Vector3 otherComponent;
+		Vector3 point;
 		do {
-			otherComponent = Random.insideUnitCircle;
-			otherComponent *= maxDistance;	
-		}while(otherComponent.magnitude < minDistance);
-		Vector3 output = new Vector3(otherComponent.x, otherComponent.y, 0);
+			point = Random.insideUnitCircle;
+			point *= maxDistance;	
+		}while(point.magnitude < minDistance);
+		Vector3 output = new Vector3(point.x, point.y, 0);
 		return output;
 	}
 	

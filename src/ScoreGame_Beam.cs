@@ -65,9 +65,9 @@ public class ScoreGame_Beam : StateMachine
 		EntityController beamEnd02 = (EntityController)this.entity.GetVar("beamEnd02");
 		RaycastHit hitInfo = new RaycastHit();
 		// Both beam-end vars must be set here, unlike ActionBeamOnActive, which checks for null.
-		bool bln = this.BeamIsBroken(beamEnd01.transform.position, beamEnd02.transform.position, out hitInfo);
+		bool beamBroken = this.BeamIsBroken(beamEnd01.transform.position, beamEnd02.transform.position, out hitInfo);
 		// Only a visible line can break, so while TurnOff has it hidden, hits are ignored.
-		if (this.beamLine.enabled && bln)
+		if (this.beamLine.enabled && beamBroken)
 		{
 			this.AddScore();
 			this.TurnOff(1.0f);

@@ -23,13 +23,13 @@ public class ScoreGame_ChallengeController : StateMachine
 	public void ActionStateActive()
 	{
 		UpdateActiveChallenges();
-		ScoreGame_Challenge[] challengeList 	= (ScoreGame_Challenge[])entity.GetVar("activeChallenges");
-		for (int i = 0; i < challengeList.Length; i++)
+		ScoreGame_Challenge[] activeChallenges 	= (ScoreGame_Challenge[])entity.GetVar("activeChallenges");
+		for (int i = 0; i < activeChallenges.Length; i++)
 		{
-			if (challengeList[i] != null
-				&& challengeList[i].IsSatisfiedBase())
+			if (activeChallenges[i] != null
+				&& activeChallenges[i].IsSatisfiedBase())
 			{
-				challengeList[i].CompleteBase();
+				activeChallenges[i].CompleteBase();
 			}
 		}
 	}

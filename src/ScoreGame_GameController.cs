@@ -366,10 +366,10 @@ public class ScoreGame_GameController : StateMachine
 
     public void ActionPostGameActive()
     {
-        float delay = 0.1f;
+        float speed = 0.1f;
         // Each frame eases volumePostGame toward zero, fading the audio out while the post-game
         // screen stays up.
-        volumePostGame = iTween.FloatUpdate(volumePostGame, 0f, delay);
+        volumePostGame = iTween.FloatUpdate(volumePostGame, 0f, speed);
         if (!muted)
             AudioListener.volume = volumePostGame * volumeBase;
     }

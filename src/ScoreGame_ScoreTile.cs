@@ -85,8 +85,8 @@ public class ScoreGame_ScoreTile : StateMachine {
         {
             // Later collections after beating the high score flash brighter as the pace rises,
             // e.g. 0.1 + 1.24 * 0.15 = 0.286 alpha.
-            float neoAlpha = (float)gameController.v["screenFlashBaseAlpha"] + ((float)gameController.v["tileFrequency"] * 0.15f);
-            Effect.SetRendererAlpha((GameObject)gameController.v["objectScreenFlash"], neoAlpha);
+            float flashAlpha = (float)gameController.v["screenFlashBaseAlpha"] + ((float)gameController.v["tileFrequency"] * 0.15f);
+            Effect.SetRendererAlpha((GameObject)gameController.v["objectScreenFlash"], flashAlpha);
             iTween.FadeTo((GameObject)gameController.v["objectScreenFlash"], (float)gameController.v["screenFlashBaseAlpha"], 1f);
 
             SoundEffectCollect(audioCollectHighScore);

@@ -40,8 +40,8 @@ public class WorldDrag : MonoBehaviour
 	{
 		// Offset from the grabbed point's current world position to the cursor hit, so the grab
 		// point stays under the mouse.
-		Vector3 targetPoint = pullPoint - transform.TransformPoint(grabPoint);
-		toMove.position += targetPoint;
+		Vector3 offset = pullPoint - transform.TransformPoint(grabPoint);
+		toMove.position += offset;
 	}
 
 	private void StartDrag()
