@@ -81,7 +81,7 @@ public class LightComponent : EntityComponent {
 		else if(flicker){
 			// Each step adds noise of up to three times the variation around a drift toward 0 or
 			// full intensity. Example: intensity 2 gives a step of 0.2 and noise of ±0.6.
-			float randVariation=(flickerVariationBase*(intensity/1f));
+			float randVariation=(flickerVariationBase*intensity);
 			light.intensity+=(Random.Range(-(randVariation*3f),(randVariation*3f)));
 			if(flickerDown){
 				light.intensity-=randVariation;

@@ -74,7 +74,7 @@ public static class Messenger {
 			if (callback != null) {
 				// Handlers run in the order they were added; an exception from one stops the rest
 				// from running.
-				callback.Invoke();
+				callback();
 			} else {
 				// Reached when the name was registered with a different number or type of
 				// parameters.
@@ -104,7 +104,7 @@ public static class Messenger<T> {
 		MessengerInternal.OnListenerAdding(eventType, handler);
 		
 		// Add an entry for this event type if it doesn't already exist.
-		Messenger<T>.eventTable[eventType] = (Callback<T>)Messenger<T>.eventTable[eventType] + handler;
+		eventTable[eventType] = (Callback<T>)eventTable[eventType] + handler;
 	}
 	
 	/// <summary>
@@ -117,7 +117,7 @@ public static class Messenger<T> {
 		MessengerInternal.OnListenerRemoving(eventType, handler);
 		
 		// Prevent Exceptions when removing non-existent events.
-		Messenger<T>.eventTable[eventType] = (Callback<T>)Messenger<T>.eventTable[eventType] - handler;
+		eventTable[eventType] = (Callback<T>)eventTable[eventType] - handler;
 		
 		// Log the event where applicable.
 		MessengerInternal.OnListenerRemoved(eventType);
@@ -146,7 +146,7 @@ public static class Messenger<T> {
 		// Retrieve the listeners for this event type
 		Delegate d;
 		// A name with no entry returns silently.
-		if (Messenger<T>.eventTable.TryGetValue(eventType, out d)) {
+		if (eventTable.TryGetValue(eventType, out d)) {
 			// Matches only entries added with this same T.
 			Callback<T> callback = d as Callback<T>;
 			
@@ -181,7 +181,7 @@ public static class Messenger<T, U> {
 		MessengerInternal.OnListenerAdding(eventType, handler);
 		
 		// Add an entry for this event type if it doesn't already exist.
-		Messenger<T, U>.eventTable[eventType] = (Callback<T, U>)Messenger<T, U>.eventTable[eventType] + handler;
+		eventTable[eventType] = (Callback<T, U>)eventTable[eventType] + handler;
 	}
 	
 	/// <summary>
@@ -194,7 +194,7 @@ public static class Messenger<T, U> {
 		MessengerInternal.OnListenerRemoving(eventType, handler);
 		
 		// Prevent Exceptions when removing non-existent events.
-		Messenger<T, U>.eventTable[eventType] = (Callback<T, U>)Messenger<T, U>.eventTable[eventType] - handler;
+		eventTable[eventType] = (Callback<T, U>)eventTable[eventType] - handler;
 		
 		// Log the event where applicable.
 		MessengerInternal.OnListenerRemoved(eventType);
@@ -224,7 +224,7 @@ public static class Messenger<T, U> {
 		
 		// Retrieve the listeners for this event type
 		Delegate d;
-		if (Messenger<T, U>.eventTable.TryGetValue(eventType, out d)) {
+		if (eventTable.TryGetValue(eventType, out d)) {
 			// An entry with different parameter types falls through to the throw.
 			Callback<T, U> callback = d as Callback<T, U>;
 			
@@ -257,7 +257,7 @@ public static class Messenger<T, U, V> {
 		MessengerInternal.OnListenerAdding(eventType, handler);
 		
 		// Add an entry for this event type if it doesn't already exist.
-		Messenger<T, U, V>.eventTable[eventType] = (Callback<T, U, V>)Messenger<T, U, V>.eventTable[eventType] + handler;
+		eventTable[eventType] = (Callback<T, U, V>)eventTable[eventType] + handler;
 	}
 	
 	/// <summary>
@@ -270,7 +270,7 @@ public static class Messenger<T, U, V> {
 		MessengerInternal.OnListenerRemoving(eventType, handler);
 		
 		// Prevent Exceptions when removing non-existent events.
-		Messenger<T, U, V>.eventTable[eventType] = (Callback<T, U, V>)Messenger<T, U, V>.eventTable[eventType] - handler;
+		eventTable[eventType] = (Callback<T, U, V>)eventTable[eventType] - handler;
 		
 		// Log the event where applicable.
 		MessengerInternal.OnListenerRemoved(eventType);
@@ -302,7 +302,7 @@ public static class Messenger<T, U, V> {
 		
 		// Retrieve the listeners for this event type
 		Delegate d;
-		if (Messenger<T, U, V>.eventTable.TryGetValue(eventType, out d)) {
+		if (eventTable.TryGetValue(eventType, out d)) {
 			// An entry with different parameter types falls through to the throw.
 			Callback<T, U, V> callback = d as Callback<T, U, V>;
 			

@@ -236,7 +236,7 @@ public class MoveBehaviour : EntityComponentBase{
 	public bool HasMovementInput(){
 		foreach(Targeter t in targeters){
 			// Direction and velocity outputs are enum values; 0 counts as no output.
-			if(t.outputPosition || (int)t.outputDirection != 0 || (int)t.outputVelocity != 0){
+			if(t.outputPosition || t.outputDirection != OutputType.None || t.outputVelocity != OutputType.None){
 				return true;
 			}
 		}
@@ -244,7 +244,7 @@ public class MoveBehaviour : EntityComponentBase{
 	}
 	public bool HasDirectionInput(){
 		foreach(Targeter t in targeters){
-			if((int)t.outputDirection != 0){
+			if(t.outputDirection != OutputType.None){
 				return true;
 			}
 		}
@@ -266,7 +266,7 @@ public class MoveBehaviour : EntityComponentBase{
 	}
 	public bool HasVelocityInput(){
 		foreach(Targeter t in targeters){
-			if((int)t.outputVelocity != 0){
+			if(t.outputVelocity != OutputType.None){
 				return true;
 			}
 		}
@@ -275,7 +275,7 @@ public class MoveBehaviour : EntityComponentBase{
 	public bool HasOrientationVectorInput(){
 		if(targeters == null){return false;}
 		foreach(Targeter t in targeters){
-			if((int)t.outputOrientationVector != 0){
+			if(t.outputOrientationVector != OutputType.None){
 				return true;
 			}
 		}

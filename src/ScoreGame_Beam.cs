@@ -11,48 +11,48 @@ public class ScoreGame_Beam : StateMachine
 	void Start ()
 	{
 		//  Beam State Machine********************
-		this.AddRootState("Beam");
+		AddRootState("Beam");
 		
-			StateGraph sgInGame = this.rootState.AddStateGraph("inGame");
+			StateGraph sgInGame = rootState.AddStateGraph("inGame");
 	
-			this.rootState.initialState = sgInGame;
+			rootState.initialState = sgInGame;
 
 				// While the beam is on, the active action keeps the line ends on both beam ends
 				// every update.
-				State sBeamOn = sgInGame.AddState("beamOn", new Action(this.ActionBeamOnEntry), new Action(this.ActionBeamOnExit), new Action(this.ActionBeamOnActive));
+				State sBeamOn = sgInGame.AddState("beamOn", ActionBeamOnEntry, ActionBeamOnExit, ActionBeamOnActive);
 				State sBeamOff = sgInGame.AddState("beamOff");
 				
 				sgInGame.initialState = sBeamOn;
 
 					// This is the only transition here, so nothing added here leaves beamOff.
-					sBeamOn.AddTransition(new Trigger(this.TriggerBeamBroken), new Action(this.ActionBeamBroken), sBeamOff);
+					sBeamOn.AddTransition(new Trigger(TriggerBeamBroken), ActionBeamBroken, sBeamOff);
 		//*****************************************
 		
-		this.beamLine = this.entity.GetComponentInChildren<LineRenderer>();
-		this.entity.SetVar ("beamLine", this.beamLine);
+		beamLine = entity.GetComponentInChildren<LineRenderer>();
+		entity.SetVar ("beamLine", beamLine);
 	}
 
 	//  ACTIONS*******************************************
 	public void ActionBeamOnEntry ()
 	{
-		this.beamLine.enabled = true;
+		beamLine.enabled = true;
 	}
 	
 	public void ActionBeamOnExit ()
 	{
 		// Cancelling drops any pending TurnOn, so the line is not re-enabled after leaving beamOn.
-		this.CancelInvoke();
-		this.beamLine.enabled = false;
+		CancelInvoke();
+		beamLine.enabled = false;
 	}
 	
 	public void ActionBeamOnActive ()
 	{
-		EntityController beamEnd01 = (EntityController)this.entity.GetVar("beamEnd01");
-		EntityController beamEnd02 = (EntityController)this.entity.GetVar("beamEnd02");
+		EntityController beamEnd01 = (EntityController)entity.GetVar("beamEnd01");
+		EntityController beamEnd02 = (EntityController)entity.GetVar("beamEnd02");
 		if (beamEnd01 != null && beamEnd02 != null)
 		{
-			this.beamLine.SetPosition(0, beamEnd01.transform.position);
-			this.beamLine.SetPosition(1, beamEnd02.transform.position);
+			beamLine.SetPosition(0, beamEnd01.transform.position);
+			beamLine.SetPosition(1, beamEnd02.transform.position);
 		}
 	}
 	//**************************************************
@@ -61,19 +61,19 @@ public class ScoreGame_Beam : StateMachine
 	//  Triggers******************************************
 	public bool TriggerBeamBroken ()
 	{
-		EntityController beamEnd01 = (EntityController)this.entity.GetVar("beamEnd01");
-		EntityController beamEnd02 = (EntityController)this.entity.GetVar("beamEnd02");
+		EntityController beamEnd01 = (EntityController)entity.GetVar("beamEnd01");
+		EntityController beamEnd02 = (EntityController)entity.GetVar("beamEnd02");
 		RaycastHit hitInfo = new RaycastHit();
 		// Both beam-end vars must be set here, unlike ActionBeamOnActive, which checks for null.
-		bool beamBroken = this.BeamIsBroken(beamEnd01.transform.position, beamEnd02.transform.position, out hitInfo);
+		bool beamBroken = BeamIsBroken(beamEnd01.transform.position, beamEnd02.transform.position, out hitInfo);
 		// Only a visible line can break, so while TurnOff has it hidden, hits are ignored.
-		if (this.beamLine.enabled && beamBroken)
+		if (beamLine.enabled && beamBroken)
 		{
-			this.AddScore();
-			this.TurnOff(1.0f);
+			AddScore();
+			TurnOff(1.0f);
 			// This runs after AddScore, so the label shows the raised multiplier, e.g. x3 when it
 			// was 2.
-			this.ReportScoreChange(hitInfo);
+			ReportScoreChange(hitInfo);
 			return true;
 		}
 		return false;
@@ -92,7 +92,7 @@ public class ScoreGame_Beam : StateMachine
 		// rigidbody is non-null here because BeamIsBroken only reports hits on rigidbodies.
 		Vector3 pos = hitInfo.rigidbody.transform.position;
 		pos.z = -1f;
-		Effect.InstantiateText (this.prefabTextScoreChange, pos, "x" + beamMultiplier);
+		Effect.InstantiateText (prefabTextScoreChange, pos, "x" + beamMultiplier);
 	}
 	
 	protected void AddScore()
@@ -107,22 +107,22 @@ public class ScoreGame_Beam : StateMachine
 	
 	protected void TurnOff (float time)
 	{
-		this.beamLine.enabled = false;
+		beamLine.enabled = false;
 		// A zero or negative time leaves the line off with no TurnOn scheduled.
 		if (time > 0f)
-			this.Invoke("TurnOn", time);
+			Invoke("TurnOn", time);
 	}
 	
 	protected void TurnOn ()
 	{
-		this.beamLine.enabled = true;
+		beamLine.enabled = true;
 	}
 	
 	protected bool BeamIsBroken (Vector3 beamEnd01, Vector3 beamEnd02, out RaycastHit hitInfo)
 	{
 		// Only colliders in layerMask are tested, and only a rigidbody tagged "Player" counts as a
 		// break.
-		if (Physics.Linecast(beamEnd01, beamEnd02, out hitInfo, this.layerMask))
+		if (Physics.Linecast(beamEnd01, beamEnd02, out hitInfo, layerMask))
 		{
 			if (hitInfo.rigidbody != null)
 			{

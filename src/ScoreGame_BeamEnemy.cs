@@ -70,10 +70,9 @@ public class ScoreGame_BeamEnemy : StateMachine
 
 // Get references
 		player		= EntityController.FindWithTag("Player");
-		// Throws if the entity has no component named "laser" or it carries no LineRenderer, since
-		// the cast result is used directly.
-		laser 		= ((Component)entity
-						.GetEntityComponentByName("laser"))
+		// Throws if the entity has no component named "laser" or it carries no LineRenderer.
+		laser 		= entity
+						.GetEntityComponentByName("laser")
 						.GetComponent<LineRenderer>();
 		// Laser endpoints are written as world positions each frame, so world space must be on.
 		laser.useWorldSpace = true;

@@ -143,7 +143,7 @@ public class ScoreGame_ScoreTile : StateMachine {
 
         // Disabled tiles shrink further the more difficulty exceeds them, e.g. difference 2 gives
         // 2 - 0.2 - 0.25 = 1.55.
-        float scale = 2f - ((float)difficultyDifference * 0.1f) - 0.25f;
+        float scale = 2f - (difficultyDifference * 0.1f) - 0.25f;
 
 		Hashtable tweenInactiveArgs = new Hashtable();
 		tweenInactiveArgs["time"] = 2f;
